@@ -17,7 +17,8 @@ namespace EvriDor.Managers
         {
             Level,
             Infinite,
-            Story
+            Story,
+            Classic = Level
         }
 
         public enum GameState

@@ -163,7 +163,7 @@ namespace EvriDor.PlayerBall
             {
                 // Stopping first lets each bounce restart the sound from the start.
                 sfxAudio.Stop();
-                if (globalMgr.gameCtrl.CurGameState != GameController.GameState.GameEnd)
+                if (globalMgr.gameCtrl.CurGameState != GameController.GameState.End)
                 {
                     ContactPoint contact = collision.contacts[0];
                     Vector3 pos = new Vector3(contact.point.x, contact.point.y + 1, contact.point.z);

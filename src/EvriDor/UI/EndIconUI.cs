@@ -14,7 +14,7 @@ namespace EvriDor.UI
 		public Text score;
 		public Text rank;
 
-		public void InitData(welvabex.GameRankUserInfo userInfo)
+		public void InitData(lygame.GameRankUserInfo userInfo)
 		{
 			username.text = userInfo.user_name;
 			score.text = userInfo.score;

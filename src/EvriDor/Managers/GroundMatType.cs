@@ -1,0 +1,8 @@
+namespace EvriDor.Managers
+{
+    public enum GroundMatType
+    {
+        PlayerBallMat,
+        NormalMat
+    }
+}
