@@ -79,6 +79,7 @@ namespace EvriDor.Tests
             loader.Invoke("Init", 0);
             Host.Step();
             Host.Step();
+            Host.Step();
         }
 
         protected static T UI<T>(string path) where T : Component

@@ -51,9 +51,10 @@ namespace UnityEngine
         /// <summary>Builds an asset (a prefab): it lives outside the scene and gets no messages.</summary>
         public static GameObject Asset(Func<GameObject> build)
         {
+            bool outer = makingAssets;
             makingAssets = true;
             try { return build(); }
-            finally { makingAssets = false; }
+            finally { makingAssets = outer; }
         }
 
         public static void RegisterPrefab(string path, GameObject prefab)
