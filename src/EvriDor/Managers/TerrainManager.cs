@@ -100,7 +100,7 @@ namespace EvriDor.Managers
             {
                 moduleLevelID += Random.Range(setter.intervalNumRangeMin, setter.intervalNumRangeMax);
             }
-            moduleLevelID = System.Math.Min(moduleLevelID, dataMgr.Levels.Max(l => l.GameMode == 0 ? l.LevelID : 0));
+            moduleLevelID = System.Math.Min(moduleLevelID, dataMgr.GetLevel(int.MaxValue).LevelID);
 
             Level level = dataMgr.GetLevel(moduleLevelID);
             dataMgr.CurrentDebrisMat = glbMgr.resMgr.GetMaterial("Debris/" + level.BgFileName);
