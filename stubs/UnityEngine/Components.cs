@@ -52,11 +52,6 @@ namespace UnityEngine
             get { return collider.transform; }
         }
 
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
-
         public ContactPoint[] contacts { get; }
     }
 
@@ -197,17 +192,14 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         public AnimationClip clip { get; set; }
-        public bool isPlaying { get; private set; }
 
         public bool Play()
         {
-            isPlaying = true;
             return true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 

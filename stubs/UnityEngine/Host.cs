@@ -429,9 +429,6 @@ namespace UnityEngine
                 case WaitUntil w:
                     ready = w.predicate();
                     break;
-                case Coroutine c:
-                    ready = c.done;
-                    break;
                 default:
                     ready = Host.frameCount > frame;
                     break;
