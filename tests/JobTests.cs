@@ -338,13 +338,18 @@ namespace EvriDor.Tests
         {
             Boot();
             G.dataMgr.CurrentSkinIndex = 2;
-            PlayerPrefs.SetInt("HighestLevel", 11);
+            PlayerPrefs.SetInt("HighestLevel", 10);
+            G.dataMgr.CurrentLevelID = 10;
             Click("MainUI/LevelBtn");
             Host.Step();
             Assert.Equal("Basketball", G.playerGO.GetComponent<MeshRenderer>().material.name);
             Assert.Equal("splash_Basketball", G.dataMgr.CurrentBallSplash.name);
             Assert.Equal("Basketball", G.dataMgr.CurrentBallEffMat.name);
             LevelUI ui = G.mainUiScript.levelUI;
+            Assert.False(ui.skinUnlockBg.gameObject.activeSelf);
+            Host.Collide(BallCollider, G.resMgr.levelItemsGO.transform.Cast<Transform>().First(t => t.tag == "Finish").GetComponent<Collider>(), Vector3.zero);
+            Frames(4f);
+            Assert.Equal(11, G.dataMgr.CurrentLevelID);
             Assert.True(ui.skinUnlockBg.gameObject.activeSelf);
             Assert.Equal("choose_skin_Tennis", ui.skinUnlock.sprite.name);
             Assert.Equal(1, PlayerPrefs.GetInt("SkinUnlockHasShown_Tennis"));

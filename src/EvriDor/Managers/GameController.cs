@@ -104,8 +104,8 @@ namespace EvriDor.Managers
             }
             glbMgr.InitPlayer();
             // init level
-            glbMgr.resMgr.ReloadLevel();
             glbMgr.mainUiScript.levelUI.skinUnlockBg.gameObject.SetActive(false);
+            glbMgr.resMgr.ReloadLevel();
 
             glbMgr.playerGO.SetActive(true);
             glbMgr.playerScript.InitializeGameData();
