@@ -67,9 +67,12 @@ namespace Example
 
         public static void BuildGameScene()
         {
+            // Woken once set up, as a loaded scene's objects are, so the music plays on awake.
             GameObject loader = Go("GameLoader", null);
+            loader.SetActive(false);
             loader.AddComponent<AudioSource>().clip = Art<AudioClip>("Sounds/bgMusic");
             loader.AddComponent<GameLoader>();
+            loader.SetActive(true);
 
             DataSetter setter = Go("DataSetter", null).AddComponent<DataSetter>();
             setter.diamond_SignInRewards = new[] { 5, 10, 15, 20, 25, 30, 50 };
@@ -78,6 +81,7 @@ namespace Example
             GameObject sound = Go("SoundManager", null);
             SoundManager soundManager = sound.AddComponent<SoundManager>();
             soundManager.sfxSource = sound.AddComponent<AudioSource>();
+            soundManager.sfxSource.playOnAwake = false;
             soundManager.sfxClips = new[] { Art<AudioClip>("Sounds/bigCrush"), Art<AudioClip>("Sounds/smallCrush"), Art<AudioClip>("Sounds/bgMusic") };
 
             GameObject cam = Go("Main Camera", null);
@@ -174,6 +178,7 @@ namespace Example
             FailUI fail = Ui<FailUI>("FailUI", lt);
             fail.bgMusic = fail.gameObject.AddComponent<AudioSource>();
             fail.bgMusic.clip = Art<AudioClip>("Sounds/failMusic");
+            fail.bgMusic.playOnAwake = false;
             fail.score = Ui<Text>("Score", fail.transform);
             fail.highScoreTxt = Ui<Text>("HighScore", fail.transform);
             fail.closeBtn = Btn("CloseBtn", fail.transform);
@@ -235,7 +240,9 @@ namespace Example
             ball.AddComponent<Rigidbody>();
             ball.AddComponent<MeshRenderer>().material = Art<Material>("Materials/PlayerBall/" + look);
             ball.AddComponent<SphereCollider>();
-            ball.AddComponent<AudioSource>().clip = Art<AudioClip>("Sounds/bounce");
+            AudioSource bounce = ball.AddComponent<AudioSource>();
+            bounce.clip = Art<AudioClip>("Sounds/bounce");
+            bounce.playOnAwake = false;
             PlayerBall player = ball.AddComponent<PlayerBall>();
             player.normalTrailEffect = Go("NormalTrailEffect", ball.transform);
             Go("Trail", player.normalTrailEffect.transform).AddComponent<TrailRenderer>();

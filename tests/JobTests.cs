@@ -212,7 +212,7 @@ namespace EvriDor.Tests
             Host.Step();
             Assert.True(UI<Transform>("LevelUI/FailUI/InfinEnd").gameObject.activeSelf);
             Assert.Equal(new[] { "p3", "p2", "p1" }, UI<Transform>("LevelUI/FailUI/InfinEnd/IconList").Cast<Transform>().Select(t => t.GetComponent<EndIconUI>().username.text));
-            Assert.Contains("LyGameRank.submitRankScore 1", Log);
+            Assert.Single(Log.Split('\n'), line => line.Contains("LyGameRank.submitRankScore 1"));
             Assert.Equal(G.dataMgr.UserInfo.user_name, PlayerPrefs.GetString("SET_NAME"));
             Assert.Equal("1", G.dataMgr.UserInfo.score);
             Click("LevelUI/FailUI/InfinEnd/ShowAllRankBtn");
@@ -461,6 +461,7 @@ namespace EvriDor.Tests
         public void Job20_SoundEffectsAndMusic()
         {
             Boot();
+            Assert.True(G.resMgr.mainBGMusic.isPlaying);
             SoundManager sound = SoundManager.Instance;
             sound.PlaySfx(AudioClips.BigCrush);
             Assert.Equal(sound.sfxClips[0], sound.sfxSource.clip);

@@ -113,6 +113,8 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public AudioClip clip { get; set; }
         public bool isPlaying { get; private set; }
+        /// <summary>Plays the clip when the source's object becomes active.</summary>
+        public bool playOnAwake { get; set; } = true;
 
         public void Play()
         {

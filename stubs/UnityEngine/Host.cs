@@ -195,7 +195,11 @@ namespace UnityEngine
                 mb.awoken = true;
                 Call(mb, "Awake", null);
             }
-            if (mb.enabled && mb.gameObject.activeInHierarchy && !mb.destroyed) Call(mb, "OnEnable", null);
+            if (mb.enabled && mb.gameObject.activeInHierarchy && !mb.destroyed && !mb.enableSent)
+            {
+                mb.enableSent = true;
+                Call(mb, "OnEnable", null);
+            }
         }
 
         /// <summary>Sends Awake/OnEnable or OnDisable down the tree when its active state changed.</summary>
@@ -213,6 +217,10 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy) Wake(mb);
             }
+            foreach (AudioSource source in go.components.OfType<AudioSource>())
+            {
+                if (source.enabled && source.playOnAwake && source.clip != null) source.Play();
+            }
             foreach (Transform child in go.transform.children.ToList())
             {
                 if (child.gameObject.activeSelf) Enable(child.gameObject);
@@ -224,7 +232,9 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
             {
                 StopCoroutines(mb);
-                if (mb.enabled && mb.awoken) Call(mb, "OnDisable", null);
+                if (!mb.enableSent) continue;
+                mb.enableSent = false;
+                Call(mb, "OnDisable", null);
             }
             foreach (Transform child in go.transform.children.ToList())
             {
@@ -252,7 +262,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb)
                 {
                     StopCoroutines(mb);
-                    if (mb.enabled && mb.awoken && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable", null);
+                    if (mb.enableSent) Call(mb, "OnDisable", null);
                     if (mb.awoken) Call(mb, "OnDestroy", null);
                 }
                 c.gameObject.components.Remove(c);

@@ -241,6 +241,8 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool awoken;
         [NonSerialized] internal bool started;
+        /// <summary>OnEnable was sent and OnDisable not yet, so the two pair up.</summary>
+        [NonSerialized] internal bool enableSent;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
