@@ -562,5 +562,29 @@ namespace EvriDor.Tests
             Assert.True(Host.QuitRequested);
             Assert.DoesNotContain("failLevel", Log);
         }
+
+        [Fact]
+        public void Job24_ShareFromTheFailPanel()
+        {
+            lygame.LyShare.Enabled = lygame.LyShare.Supported = true;
+            lygame.LyShare.Result.shareResult = lygame.ShareResult.Success;
+            Play(GameController.GameMode.Level);
+            Ball.GameOver();
+            Host.Step();
+            Assert.True(UI<Transform>("LevelUI/FailUI/ShareBtn").gameObject.activeSelf);
+            Click("LevelUI/FailUI/ShareBtn");
+            Assert.Contains("LyAnalytics.eventNum share_start", Log);
+            Assert.Contains("LyGames.showToast 分享成功", Log);
+            Assert.Contains("LyAnalytics.eventNum share_suces", Log);
+            lygame.LyShare.Result.shareResult = lygame.ShareResult.Fail;
+            Click("LevelUI/FailUI/ShareBtn");
+            Assert.Contains("LyGames.showToast 分享失败", Log);
+
+            Click("LevelUI/FailUI/ReplayBtn");
+            lygame.LyShare.Supported = false;
+            Ball.GameOver();
+            Host.Step();
+            Assert.False(UI<Transform>("LevelUI/FailUI/ShareBtn").gameObject.activeSelf);
+        }
     }
 }
