@@ -82,6 +82,8 @@ namespace Example
             SoundManager soundManager = sound.AddComponent<SoundManager>();
             soundManager.sfxSource = sound.AddComponent<AudioSource>();
             soundManager.sfxSource.playOnAwake = false;
+            soundManager.bgmSource = sound.AddComponent<AudioSource>();
+            soundManager.bgmSource.playOnAwake = false;
             soundManager.sfxClips = new[] { Art<AudioClip>("Sounds/bigCrush"), Art<AudioClip>("Sounds/smallCrush"), Art<AudioClip>("Sounds/bgMusic") };
 
             GameObject cam = Go("Main Camera", null);

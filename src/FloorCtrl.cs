@@ -34,6 +34,7 @@ public class FloorCtrl : ItemObject {
             }
         }
         for (int i = 0; i < currentGroundScripts.Count; i++) {
+            if (currentGroundScripts[i] == null) continue;
             if (GlobalManager.Instance.IsPlayerInvincible && onCollision) {
                 currentGroundScripts[i].breakAnimation.ChangeDebrisMat(GroundMatType.PlayerBallMat);
             }

@@ -52,7 +52,8 @@ public class Ground : ItemObject
 
         for (int i = 0; i < groundSlots.Count; i++)
         {
-            for (int j = 0; j < groundSlots[i].childCount; j++)
+            // Backwards, since each despawn moves a child out of the slot.
+            for (int j = groundSlots[i].childCount - 1; j >= 0; j--)
             {
                 GameObject groundObj = groundSlots[i].GetChild(j).gameObject;
                 PoolManager.Pools["GroundObjs"].Despawn(groundObj.transform, poolParent);

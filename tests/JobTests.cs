@@ -105,6 +105,8 @@ namespace EvriDor.Tests
             Play(GameController.GameMode.Level);
             Transform floor = Floors()[0];
             Transform ground = floor.GetChild(0);
+            Transform slot = G.terrMgr.GetGroundSlotList(Floors()[1].GetChild(0))[0];
+            PathologicalGames.PoolManager.Pools["GroundObjs"].Spawn(G.resMgr.CreateGameObject("Diamond").transform, slot.position, slot.rotation, slot);
             PassFloor();
             Assert.Equal(1, G.PlayerScore);
             Assert.Equal("+1", G.resMgr.scorePointGO.transform.GetChild(0).GetComponent<Text>().text);
@@ -114,6 +116,7 @@ namespace EvriDor.Tests
             Assert.Equal(SoundManager.Instance.sfxClips[(int)AudioClips.SmallCrush], SoundManager.Instance.sfxSource.clip);
             float pitch = SoundManager.Instance.sfxSource.pitch;
             PassFloor();
+            Assert.Equal(0, slot.childCount);
             Assert.Equal(3, G.PlayerScore);
             Assert.True(SoundManager.Instance.sfxSource.pitch > pitch);
             Assert.Equal(2, G.mainUiScript.levelUI.indicator.value);
@@ -263,6 +266,9 @@ namespace EvriDor.Tests
             Host.Collide(BallCollider, GroundOf(girlFloor), Vector3.zero);
             Frames(0.6f);
             Assert.True(cut.combineCutScene.gameObject.activeSelf);
+            Host.Click();
+            Host.Step();
+            Assert.False(cut.combineCutScene.gameObject.activeSelf);
             Frames(1f);
             Assert.True(G.IsPlayerInvincible);
             Assert.Contains("CombineBalls called!", Log);
@@ -471,9 +477,14 @@ namespace EvriDor.Tests
             sound.PlaySfx(AudioClips.SmallCrush);
             Assert.False(sound.sfxSource.isPlaying);
             sound.PlaySfx(AudioClips.BgMusic);
-            Assert.Equal(sound.sfxClips[2], sound.sfxSource.clip);
-            Assert.Equal(0.5f, sound.sfxSource.volume);
-            Assert.True(sound.sfxSource.isPlaying);
+            PlayerPrefs.SetInt("IsSound", 1);
+            G.dataMgr.CurrentComboBlockCount = 1;
+            sound.PlaySfx(AudioClips.SmallCrush);
+            Assert.Equal(sound.sfxClips[2], sound.bgmSource.clip);
+            Assert.Equal(0.5f, sound.bgmSource.volume);
+            Assert.Equal(1f, sound.bgmSource.pitch);
+            Assert.True(sound.bgmSource.isPlaying);
+            Assert.Equal(sound.sfxClips[1], sound.sfxSource.clip);
         }
 
         [Fact]

@@ -9,6 +9,7 @@ namespace EvriDor.Managers
 
         public AudioClip[] sfxClips;
         public AudioSource sfxSource;
+        public AudioSource bgmSource;
         private DataManager dataManager;
         private GlobalManager glbMgr;
 
@@ -80,11 +81,11 @@ namespace EvriDor.Managers
                     }
                     break;
                 case AudioClips.BgMusic:
-                    sfxSource.clip = sfxClips[(int)clipName];
-					// Background music ignores IsSoundPlay and sets the effects volume to 0.5,
-					// overriding the saved volume.
-					sfxSource.volume = 0.5f;
-                    sfxSource.Play();
+                    bgmSource.clip = sfxClips[(int)clipName];
+					// Background music ignores IsSoundPlay and plays at volume 0.5 on its own
+					// source, so effects neither replace its clip nor change its pitch.
+					bgmSource.volume = 0.5f;
+                    bgmSource.Play();
                     break;
 
                 default:

@@ -336,9 +336,9 @@ namespace EvriDor.PlayerBall
             }
 
             // This runs after the combo branch, so invincibility overrides its trail choice in the
-            // same frame. It turns on at the flag or 3 chained blocks, and turns off only when the
-            // flag is clear and the combo is below 2.
-            if (globalMgr.IsPlayerInvincible || comboBlockCount >= 3)
+            // same frame. It turns on at the flag or invincibleCombos chained blocks, and turns off
+            // only when the flag is clear and the combo is below invincibleCombos - 1.
+            if (globalMgr.IsPlayerInvincible || comboBlockCount >= invincibleCombos)
             {
                 if (!isInvincibleVfx)
                 {
@@ -354,7 +354,7 @@ namespace EvriDor.PlayerBall
             }
             else
             {
-                if (!globalMgr.IsPlayerInvincible && comboBlockCount < 2 && isInvincibleVfx)
+                if (!globalMgr.IsPlayerInvincible && comboBlockCount < invincibleCombos - 1 && isInvincibleVfx)
                 {
                     normalTrailEffect.SetActive(true);
                     comboTrailEffect.SetActive(false);

@@ -37,8 +37,7 @@ namespace EvriDor.UI
             {
                 if (Input.GetMouseButtonDown(0) == true)
                 {
-                    // Skipping also ends the combine screen, but that path leaves combineCutScene
-                    // active.
+                    // Skipping also ends the combine screen and hides its image.
                     StopOpeningCutScene();
                 }
             }
@@ -50,6 +49,7 @@ namespace EvriDor.UI
             // Stop the sequence first so a pending coroutine cannot call OnPlayGame a second time.
             StopAllCoroutines();
             DisableOpeningImages();
+            combineCutScene.gameObject.SetActive(false);
             globalManager.gameCtrl.OnPlayGame();
         }
 

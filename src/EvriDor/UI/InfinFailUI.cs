@@ -117,14 +117,16 @@ namespace EvriDor.UI
 
         private void SetUserScore() {
             // The score is sent as the text of scoreTxt. On code 0 the user's name and sex are
-            // cached in PlayerPrefs, but an empty name is not written, so an earlier saved name is
-            // kept. Codes -1 and 1 are only logged, and other codes are ignored.
+            // cached in PlayerPrefs when a user record is loaded, but an empty name is not written,
+            // so an earlier saved name is kept. Codes -1 and 1 are only logged, and other codes are
+            // ignored.
             LyGameRank.submitRankScore(Tools.Tools.mode_id, scoreTxt.text, (int retcode) =>
             {
 
                 if (retcode == 0)
                 {
                     GameUserInfo user = glbMgr.dataMgr.UserInfo;
+                    if (user == null) return;
                     if (!string.IsNullOrEmpty(user.user_name))
                     {
                         PlayerPrefs.SetString("SET_NAME", user.user_name);
