@@ -16,8 +16,7 @@ public class BgColorSetter : MonoBehaviour {
     {
         SetAmbient();
 
-        int a = 5;
-        Debug.Log("5 % 11 = " + (a = a % 11));
+        Debug.Log("5 % 11 = " + 5 % 11);
 	}
 
     private void SetAmbient()

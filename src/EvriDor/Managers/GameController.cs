@@ -185,7 +185,7 @@ namespace EvriDor.Managers
         /// </summary>
         public void OnGameExit()
         {
-            lygame.LyGames.openExitGame(delegate(System.Boolean isConfirmExit) { 
+            lygame.LyGames.openExitGame(delegate(bool isConfirmExit) { 
                 if (isConfirmExit) {
                     if (curGameState == GameState.Pause) {
                         if (CurrentGameMode == GameMode.Level) {

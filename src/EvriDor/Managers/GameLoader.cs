@@ -65,7 +65,7 @@ namespace EvriDor.Managers {
             lygame.GameUserInfo userInfo = new lygame.GameUserInfo();
             userInfo.user_name = "游客" + Random.Range(1000, 9999);
             userInfo.sex = 0;
-            userInfo.head_id = "" + 0;
+            userInfo.head_id = "0";
             lygame.LyGameRank.setDefaultUserInfo(Tools.Tools.mode_id, userInfo);
             lygame.LyGameRank.setDefaultGoodsNum(Tools.Tools.mode_id, 1001, 50);//每日免费领取50钻石
 			lygame.LyGameRank.updateRankInfo(Tools.Tools.mode_id, "week", delegate(int retcode) {

@@ -161,7 +161,7 @@ namespace EvriDor.Managers
                 if (value > playerIniHighScr)
                 {
                     playerIniHighScr = value;
-                    PlayerPrefs.SetInt("PlayerIniHighScr", (int)PlayerIniHighScr);
+                    PlayerPrefs.SetInt("PlayerIniHighScr", PlayerIniHighScr);
                 }
             }
         }
@@ -227,7 +227,7 @@ namespace EvriDor.Managers
             if (playerPrefab == null || playerGO == null)
             {
                 playerPrefab = resMgr.CreateGameObject(dataMgr.CurrentPlayerBall);
-                playerGO = GameObject.Instantiate(playerPrefab) as GameObject;
+                playerGO = GameObject.Instantiate(playerPrefab);
                 playerGO.name = "PlayerBall";
                 playerScript = playerGO.GetComponent<PlayerBall.PlayerBall>();
             }
@@ -242,7 +242,7 @@ namespace EvriDor.Managers
             PlayerIniTime = 0f;
             PlayerRemainTime = 0f;
             playerScript.InitializePlayer();
-            playerGO.gameObject.SetActive(true);
+            playerGO.SetActive(true);
         }
 
         public void DisablePlayer()

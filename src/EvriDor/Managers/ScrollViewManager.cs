@@ -160,7 +160,7 @@ namespace EvriDor.Managers
                 {
                     if (pageListVert[i] == targetvertical)
                     {
-                        return i; ;
+                        return i;
                     }
                 }
             }

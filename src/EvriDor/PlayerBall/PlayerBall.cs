@@ -279,7 +279,7 @@ namespace EvriDor.PlayerBall
             if (globalMgr.IsCameraFollowing && globalMgr.gameCtrl.CurGameState == GameController.GameState.Playing)
             {
                 //Adjust camera position with the player.  
-                mainCam.position = new Vector3(0, Mathf.Min(transform.position.y, mainCam.transform.position.y - camPosOffset) + camPosOffset, 127f);
+                mainCam.position = new Vector3(0, Mathf.Min(transform.position.y, mainCam.position.y - camPosOffset) + camPosOffset, 127f);
             }
 
         }
@@ -433,7 +433,7 @@ namespace EvriDor.PlayerBall
             // No popup in Story mode, or when the base reward is zero.
             if (score > 0 || iniScore > 0)
             {
-                GameObject scoreObj = GameObject.Instantiate(scoreTxtObj, scorePoint.transform.position, Quaternion.identity) as GameObject;
+                GameObject scoreObj = GameObject.Instantiate(scoreTxtObj, scorePoint.position, Quaternion.identity);
 
                 if (globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level)
                 {
@@ -506,7 +506,7 @@ namespace EvriDor.PlayerBall
                     Debug.Log("Comment Tip enabled.");
                     // Waits with no time limit until the tip is closed, which delays the level
                     // advance.
-                    yield return new WaitUntil(() => { bool flag = true; return winUIScript.IsCommentTipClosed == flag; });
+                    yield return new WaitUntil(() => winUIScript.IsCommentTipClosed);
                     Debug.Log("Comment Tip disabled.");
                 }
                 else
@@ -523,7 +523,7 @@ namespace EvriDor.PlayerBall
             globalMgr.dataMgr.CurrentLevelID += 1;
             LyAnalytics.startLevel("level_" + globalMgr.dataMgr.CurrentLevelID);
             globalMgr.gameCtrl.OnRestartGame();
-            globalMgr.resMgr.winUIGO.gameObject.SetActive(false);
+            globalMgr.resMgr.winUIGO.SetActive(false);
 
             isLevelPass = false;
 

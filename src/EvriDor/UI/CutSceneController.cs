@@ -35,7 +35,7 @@ namespace EvriDor.UI
             // 对鼠标左键的保护
             if (globalManager.gameCtrl.CurGameState == GameController.GameState.CutScene)
             {
-                if (Input.GetMouseButtonDown(0) == true)
+                if (Input.GetMouseButtonDown(0))
                 {
                     // Skipping also ends the combine screen and hides its image.
                     StopOpeningCutScene();

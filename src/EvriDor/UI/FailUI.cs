@@ -96,7 +96,7 @@ namespace EvriDor.UI
                 {
                     LyAds.openAd("level_fail", (bool isSuccess) =>
                     {
-                        if (isSuccess == true)
+                        if (isSuccess)
                         {
                             LyAnalytics.eventNum("count_level_fail");
                         }
@@ -106,7 +106,7 @@ namespace EvriDor.UI
                 {
                     LyAds.openAd("long_level_fail", (bool isSuccess) =>
                     {
-                        if (isSuccess == true)
+                        if (isSuccess)
                         {
                             LyAnalytics.eventNum("count_long_level_fail");
                         }

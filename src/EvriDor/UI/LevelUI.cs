@@ -266,7 +266,7 @@ namespace EvriDor.UI
             // The marker sits at the girl's share of the track. For example, a 600-high area with
             // the girl on floor 3 of 10 floors gives 600 × 3 / 9 = 200. The value is negated so
             // the marker moves down from its anchor.
-            float offset = sliderAreaHeight * ((float)globalManager.dataMgr.CurrentFloorOfGirl / (float)(globalManager.dataMgr.CurrentFloorAmount - 1));
+            float offset = sliderAreaHeight * ((float)globalManager.dataMgr.CurrentFloorOfGirl / (globalManager.dataMgr.CurrentFloorAmount - 1));
             girlIndicator.anchoredPosition = new Vector2(girlIndicator.anchoredPosition.x, -offset);
         }
 
