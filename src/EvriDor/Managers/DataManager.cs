@@ -85,7 +85,7 @@ namespace EvriDor.Managers
             return JsonConvert.DeserializeObject<List<T>>(Resources.Load<TextAsset>("Data/" + fileName).text);
         }
 
-        public bool HasInfinteHighScore()
+        public bool HasInfiniteHighScore()
         {
             return UserInfo != null && !string.IsNullOrEmpty(UserInfo.score) && int.Parse(UserInfo.score) > 0;
         }

@@ -17,7 +17,7 @@ namespace EvriDor.Managers
         protected List<float> pageListHori = new List<float>();
         protected List<float> pageListVert = new List<float>();
 
-        private float smooting = 4f;
+        private float smoothing = 4f;
 
         protected bool isHor = true;
 
@@ -64,12 +64,12 @@ namespace EvriDor.Managers
                     // Exponential ease toward the target. At 60 fps each frame closes about 4/60,
                     // roughly 7%, of the remaining gap.
                     rect.horizontalNormalizedPosition = Mathf.Lerp(rect.horizontalNormalizedPosition, targethorizontal,
-                        Time.deltaTime * smooting);
+                        Time.deltaTime * smoothing);
                 }
                 else
                 {
                     rect.verticalNormalizedPosition = Mathf.Lerp(rect.verticalNormalizedPosition, targetvertical,
-                        Time.deltaTime * smooting);
+                        Time.deltaTime * smoothing);
                 }
             }
         }

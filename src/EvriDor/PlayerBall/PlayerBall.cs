@@ -42,7 +42,7 @@ namespace EvriDor.PlayerBall
 
         public GameObject scoreTxtObj;
         private Transform scorePoint;
-        private Rigidbody playerRigibody;
+        private Rigidbody playerRigidbody;
         private Collider playerCollider;
         private MeshRenderer playerRenderer;
         private AudioSource sfxAudio;
@@ -76,7 +76,7 @@ namespace EvriDor.PlayerBall
 
         void Awake()
         {
-            playerRigibody = this.gameObject.GetComponent<Rigidbody>();
+            playerRigidbody = this.gameObject.GetComponent<Rigidbody>();
             playerRenderer = this.gameObject.GetComponent<MeshRenderer>();
             // The collider must be a SphereCollider, or this stays null.
             playerCollider = this.gameObject.GetComponent<SphereCollider>();
@@ -137,7 +137,7 @@ namespace EvriDor.PlayerBall
                 // The combo is raised before scoring so this block counts toward its own
                 // multiplier.
                 comboBlockCount++;
-                CaculateScore();
+                CalculateScore();
                 globalMgr.dataMgr.CurrentBlockCount++;
                 globalMgr.dataMgr.CurrentIniBlockCount++;
                 globalMgr.dataMgr.CurrentComboBlockCount++;
@@ -197,7 +197,7 @@ namespace EvriDor.PlayerBall
                 comboBlockCount = 0;
                 // Every bounce gets the same upward speed whatever the fall speed, so bounce
                 // height stays constant.
-                playerRigibody.velocity = new Vector3(0, playerVelocityY, 0);
+                playerRigidbody.velocity = new Vector3(0, playerVelocityY, 0);
             }
             else if (collision.collider.tag == "Finish")
             {
@@ -365,7 +365,7 @@ namespace EvriDor.PlayerBall
                 }
             }
         }
-        void CaculateScore()
+        void CalculateScore()
         {
             score = 0;
             iniScore = 0;
@@ -463,7 +463,7 @@ namespace EvriDor.PlayerBall
             // velocity makes it fall from rest. Only the collider is restored afterwards; the
             // invincible flag is left set.
             playerCollider.isTrigger = true;
-            playerRigibody.velocity = Vector3.zero;
+            playerRigidbody.velocity = Vector3.zero;
 
             globalMgr.IsPlayerInvincible = true;
 
@@ -481,7 +481,7 @@ namespace EvriDor.PlayerBall
 
             // The ad shows once the player has reached level 2 or has an Infinite high score.
             // Otherwise the comment tip may appear.
-            if (PlayerPrefs.GetInt("HighestLevel") >= 2 || dataMgr.HasInfinteHighScore())
+            if (PlayerPrefs.GetInt("HighestLevel") >= 2 || dataMgr.HasInfiniteHighScore())
             {
                 LyAds.openAd("level_win", (bool isSuccess) =>
                 {
@@ -532,7 +532,7 @@ namespace EvriDor.PlayerBall
         public void InitializePlayer()
         {
             playerCollider.isTrigger = false;//When restarted,reinit it.
-            playerRigibody.isKinematic = false;
+            playerRigidbody.isKinematic = false;
             // Story mode records the ball's own look as current. Other modes apply the chosen skin
             // instead.
             if(globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Story)
@@ -575,7 +575,7 @@ namespace EvriDor.PlayerBall
 
         public void SetKinematic(bool isKinematic)
         {
-            playerRigibody.isKinematic = isKinematic;
+            playerRigidbody.isKinematic = isKinematic;
         }
 
         public void ActivateInvincibleEffect()
@@ -617,7 +617,7 @@ namespace EvriDor.PlayerBall
         public void GameOver()
         {
             // Freezes the ball where it died.
-            playerRigibody.isKinematic = true;
+            playerRigidbody.isKinematic = true;
 
             if (globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level)
             {

@@ -107,8 +107,8 @@ namespace EvriDor.UI
                 GameObject go = Instantiate(iconItem, iconList.transform);
                 go.transform.localScale = Vector3.one;      // 更改头像的大小
                
-                EndIconUI eiui = go.GetComponent<EndIconUI>();
-                eiui.InitData(info);
+                EndIconUI endIconUI = go.GetComponent<EndIconUI>();
+                endIconUI.InitData(info);
 
                 items[i] = go;
                
